@@ -580,7 +580,7 @@ public class GuardianUpgrade : MonoBehaviour
         panels.levelSelect.SetActive(false);
         panels.mainMenu.SetActive(false);
         buttons.crystals.gameObject.SetActive(false);
-        StartCoroutine(Loading(currentLevelName));
+        StartCoroutine(Loading("Loading"));
     }
 
     /// <summary>

@@ -1,0 +1,23 @@
+// Stand-in for the engine's Advertisements package: ready once initialized; a shown video logs and reports Finished.
+using System;
+
+namespace UnityEngine.Advertisements {
+	public enum ShowResult { Failed, Skipped, Finished }
+
+	public class ShowOptions {
+		public Action<ShowResult> resultCallback;
+	}
+
+	public static class Advertisement {
+		static bool initialized;
+
+		public static void Initialize(string appId) { initialized = true; }
+
+		public static bool isReady(string placementId = null) { return initialized; }
+
+		public static void Show(string placementId, ShowOptions options) {
+			Debug.Log("Unity Ads video shown: " + (placementId ?? "default"));
+			options.resultCallback?.Invoke(ShowResult.Finished);
+		}
+	}
+}
