@@ -25,6 +25,11 @@ public static class Host {
 	// Until Application.Quit or the end of input
 	public static void Run(TextReader input, string startScene) {
 		Scenes.Register();
+		// A scene started by name has the language the menu would have set
+		SV.language = PlayerPrefs.GetString("Language");
+		if (SV.language == string.Empty)
+			SV.language = "English";
+		I2.Loc.LocalizationManager.CurrentLanguage = SV.language;
 		Engine.LoadScene(startScene);
 		string line;
 		while (!Engine.QuitRequested && (line = input.ReadLine()) != null)

@@ -23,11 +23,13 @@ public class Upgrade : MonoBehaviour {
 
 	public void SetUpgFactors (string towerName) {
 		Factors f = factors[SV.upgTowers[towerName]];
-		foreach (UpgOptions o in options) {
+		for (int lvl = 0; lvl < options.Count; lvl++) {
+			UpgOptions o = options[lvl];
 			o.damage *= f.damage;
 			o.radius *= f.range;
 			o.shootDelay *= f.time;
-			for (int i = 0; i < o.cost.Length; i++) {
+			// The build is paid at the prefab's price (GUILogic.BuyTower), so the costs factor is for the upgrades
+			for (int i = 0; lvl > 0 && i < o.cost.Length; i++) {
 				o.cost[i] *= f.costs;
 			}
 		}

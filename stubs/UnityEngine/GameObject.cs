@@ -89,8 +89,13 @@ namespace UnityEngine {
 		internal int id = ++count;
 		static int count;
 
-		public GameObject gameObject { get { return go; } }
-		public Transform transform { get { return go.transform; } }
+		// A destroyed component's object is refused, as the engine refuses it
+		public GameObject gameObject { get { return Live().go; } }
+		public Transform transform { get { return Live().go.transform; } }
+		Component Live() {
+			if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+			return this;
+		}
 		public Renderer renderer { get { return go.renderer; } }
 		public Collider collider { get { return go.collider; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }

@@ -24,6 +24,10 @@ namespace UnityEngine {
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Copy((GameObject)original, position, rotation); }
 	}
 
+	public class MissingReferenceException : Exception {
+		public MissingReferenceException(string message) : base(message) {}
+	}
+
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute {}
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute {}
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
