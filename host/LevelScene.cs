@@ -98,20 +98,20 @@ public static class LevelScene {
 		hud.name = "HUD";
 		Kit.Fill(gh, hud);
 		Kit.UI<Text>("FPS", hud).gameObject.AddComponent<FPSCounter>();
-		Put(hud, btn.button_pause, guardiansPanel.transform);
-		Put(guardiansPanel.transform, btn.pepo, btn.zagi, btn.tiko, btn.rapu);
-		Put(pan.towerButtons.transform, btn.arbalet, btn.thunder, btn.catapult, btn.cannon);
-		Put(pan.tooltip.transform, lbl.towerName, lbl.properties, gui.images.avatar, lbl.upgPrice, lbl.sellPrice,
+		Scenes.Put(hud.gameObject, btn.button_pause, guardiansPanel.transform);
+		Scenes.Put(guardiansPanel, btn.pepo, btn.zagi, btn.tiko, btn.rapu);
+		Scenes.Put(pan.towerButtons, btn.arbalet, btn.thunder, btn.catapult, btn.cannon);
+		Scenes.Put(pan.tooltip, lbl.towerName, lbl.properties, gui.images.avatar, lbl.upgPrice, lbl.sellPrice,
 			icn.icon1, lbl.label1, icn.icon2, lbl.label2, icn.icon3, lbl.label3, icn.icon4, lbl.label4, icn.icon5, lbl.label5, icn.icon6, lbl.label6,
 			btn.button_buyTower, btn.button_buyGuadian, btn.button_watchAd, btn.button_upgrade, btn.button_sell, btn.button_abort);
-		Put(pan.pause.transform, btn.pause_resume, btn.button_sound, btn.button_music, btn.pause_language, btn.pause_reload, btn.pause_home);
-		Put(pan.victory.transform, pan.stars.transform, pan.crystals.transform, pan.extra.transform, pan.total.transform, pan.videoAd.transform,
+		Scenes.Put(pan.pause, btn.pause_resume, btn.button_sound, btn.button_music, btn.pause_language, btn.pause_reload, btn.pause_home);
+		Scenes.Put(pan.victory, pan.stars.transform, pan.crystals.transform, pan.extra.transform, pan.total.transform, pan.videoAd.transform,
 			btn.victory_reload, btn.victory_home);
-		Put(pan.stars.transform, gui.images.stars, lbl.stars);
-		Put(pan.crystals.transform, lbl.crystals);
-		Put(pan.extra.transform, lbl.extra);
-		Put(pan.total.transform, lbl.totalCrystals);
-		Put(pan.defeat.transform, lbl.tip, btn.defeat_reload, btn.defeat_home);
+		Scenes.Put(pan.stars, gui.images.stars, lbl.stars);
+		Scenes.Put(pan.crystals, lbl.crystals);
+		Scenes.Put(pan.extra, lbl.extra);
+		Scenes.Put(pan.total, lbl.totalCrystals);
+		Scenes.Put(pan.defeat, lbl.tip, btn.defeat_reload, btn.defeat_home);
 
 		// the reward video after a victory shares the total's label
 		video.zoneID = "levelVideo";
@@ -127,10 +127,5 @@ public static class LevelScene {
 		logic.ignoreHit = new List<string> { "Canvas", "HUD", "tooltip", "pause", "victory", "defeat", "stars", "crystals", "extra", "total", "videoAd" };
 		// the tutorial's hints, shown in the help panel
 		Kit.Fill(logic, pan.help.transform);
-	}
-
-	static void Put(Transform panel, params Component[] items) {
-		foreach (Component c in items)
-			c.transform.parent = panel;
 	}
 }

@@ -126,7 +126,7 @@ public static class Scenes {
 		Kit.Obj("GPS", null, "Default", "GPS").AddComponent<GPSManager>();
 	}
 
-	static void Put(GameObject panel, params Component[] items) {
+	public static void Put(GameObject panel, params Component[] items) {
 		foreach (Component c in items)
 			c.transform.parent = panel.transform;
 	}
