@@ -89,7 +89,9 @@ public class GameHandler : MonoBehaviour {
 	void Update () {
 		mana = Mathf.Min(mana + manaSpeed * upgFactor.manaSpeed * Time.deltaTime, totalMana * upgFactor.totalMana);
 		// The stars by the lives left
-		if (lives >= maxLives) {
+		if (SV.showExit) {
+			// the level is over: the stars the victory screen set stand
+		} else if (lives >= maxLives) {
 			stars = 3;
 		} else if (lives * 2 >= maxLives) {
 			stars = 2;

@@ -66,6 +66,7 @@ public class LevelRuleTests : Lv {
 		Play.Do("wait 2\nkey V\nwait 2");
 		Assert.Equal((4, 7), (PlayerPrefs.GetInt("Level12"), PlayerPrefs.GetInt("Crystals")));
 		Assert.Equal("star1", Play.Get<GUIImpl>().images.stars.sprite.name);
+		Assert.Equal("1", Play.Text("stars"));
 		// five property slots: crystals x1.5
 		Play.Start("Level12", ("Props", 5));
 		Play.Do("wait 2\nkey V\nwait 4");

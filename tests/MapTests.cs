@@ -173,7 +173,7 @@ public class MapTests {
 		Assert.DoesNotContain("Error:", Play.Out.ToString());
 	}
 
-	// Rule: only a slot whose sprite says "active" can be bought ("... locked" and bought ones not); all bought: none
+	// Rule: only a slot whose sprite says "active" can be bought ("... locked" and bought ones not); all bought: none, and says so
 	[Fact]
 	public void PurchasableSlot() {
 		Play.Start("Levels", ("Arbalet", 2), ("Thunder", 6), ("Props", 3));
@@ -185,6 +185,7 @@ public class MapTests {
 		Assert.Equal("350", Play.Text("cost"));
 		Play.Do("tap thunder");
 		Assert.False(Play.Shown("towerUpgrade"));
+		Assert.Equal("Every upgrade bought.", Play.Text("levelDesc"));
 		Play.Do("tap props");
 		Assert.True(Play.Shown("upgradeProps") && Play.Shown("towerUpgrade"));
 		Assert.Equal(("ahealth active", "500"), (Play.Sprite("health"), Play.Text("cost")));
@@ -248,11 +249,10 @@ public class MapTests {
 	[Fact]
 	public void Store() {
 		Play.Start("Levels", ("Crystals", 10));
-		GoogleIAB.testInventory = new List<GoogleSkuInfo> { new GoogleSkuInfo { productId = "crystals500", price = "$0.99" } };
 		Assert.Contains("purchaseFailedEvent", Play.Do("wait 1.1\ntap store\ntap crystals500"));
 		Assert.Equal((10, 0), (Crystals, PlayerPrefs.GetInt("Contributor")));
 		List<iap> items = Play.Get<IAPManager>().iaps;
-		Assert.Equal(("$0.99", ""), (items[0].priceLabel.text, items[1].priceLabel.text));
+		Assert.Equal(("$0.99", "$1.99"), (items[0].priceLabel.text, items[1].priceLabel.text));
 		GoogleIAB.testPaid = true;
 		Play.Do("key Escape\nkey Escape\nwait 1.1\ntap startButton\nwait 1.7\ntap store\ntap crystals1200");
 		Assert.Equal("Levels", Application.loadedLevelName);

@@ -54,7 +54,7 @@ public class MenuTests {
 			}
 			Play.Start("MainMenu");
 			Play.Do("wait 0.1");
-			JsonElement ads = JsonDocument.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(dll), "ads.json"))).RootElement.GetProperty("BraveGuardiansAnd");
+			JsonElement ads = JsonDocument.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(dll), "ads.json"))).RootElement;
 			foreach (string k in ids)
 				Assert.Equal(ads.GetProperty(k).GetString(), PlayerPrefs.GetString(k));
 		} finally {

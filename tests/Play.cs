@@ -39,7 +39,6 @@ public static class Play {
 		GuardianUpgrade.currentLevelName = null;
 		GuardianUpgrade.isInteractive = false;
 		Prime31.GoogleIAB.testPaid = false;
-		Prime31.GoogleIAB.testInventory = null;
 		I2.Loc.LocalizationManager.CurrentLanguage = "English";
 		Application.systemLanguage = SystemLanguage.English;
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;

@@ -1,11 +1,10 @@
-// Stand-in for the game's ad-config server: GET /ads.php?appname=NAME answers the ids ads.json holds for NAME.
+// Stand-in for the game's ad-config server: GET /ads.php?appname=NAME answers the ids in ads.json (it serves this one game).
 // Plain HTTP/1.1 on a TcpListener, so that proxy-form requests (an absolute URL, through http_proxy) are taken too.
 using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Text.Json;
 using System.Threading.Tasks;
 
 static class AdServer {
@@ -36,11 +35,9 @@ static class AdServer {
 				string name = null;
 				foreach (string pair in uri.Query.TrimStart('?').Split('&'))
 					if (pair.StartsWith("appname=")) name = Uri.UnescapeDataString(pair.Substring(8).Replace('+', ' '));
-				using (JsonDocument ads = JsonDocument.Parse(File.ReadAllText(config))) {
-					if (uri.AbsolutePath == "/ads.php" && name != null && ads.RootElement.TryGetProperty(name, out JsonElement ids)) {
-						status = 200;
-						body = ids.GetRawText();
-					}
+				if (uri.AbsolutePath == "/ads.php" && !string.IsNullOrEmpty(name)) {
+					status = 200;
+					body = File.ReadAllText(config);
 				}
 			}
 			else status = 400;

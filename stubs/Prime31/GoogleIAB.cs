@@ -1,20 +1,27 @@
-// Stand-in for the Prime31 Google billing plugin: answers unpaid; only a test's switches make it paid or give prices.
+// Stand-in for the Prime31 Google billing plugin: answers unpaid; only a test's switch makes it paid.
+// The store's side: its catalogue of the game's SKUs with their prices.
 using System;
 using System.Collections.Generic;
 
 #pragma warning disable 67
 namespace Prime31 {
 	public static class GoogleIAB {
-		// Test switches: set only by a test's own code, never by a start, setting, scene or data.
-		public static bool testPaid;                      // purchases succeed and can be consumed
-		public static List<GoogleSkuInfo> testInventory;  // the store's inventory with prices
+		// Test switch: set only by a test's own code, never by a start, setting, scene or data.
+		public static bool testPaid;  // purchases succeed and can be consumed
+
+		static Dictionary<string, string> catalogue = new Dictionary<string, string> {
+			{ "crystals500", "$0.99" }, { "crystals1200", "$1.99" }, { "crystals2500", "$3.99" }, { "crystals6000", "$7.99" }
+		};
 
 		public static void init(string publicKey) {
 			GoogleIABManager.billingSupported();
 		}
 
 		public static void queryInventory(string[] skus) {
-			GoogleIABManager.inventory(testInventory);
+			var found = new List<GoogleSkuInfo>();
+			foreach (string sku in skus)
+				if (catalogue.TryGetValue(sku, out string price)) found.Add(new GoogleSkuInfo { productId = sku, price = price });
+			GoogleIABManager.inventory(found);
 		}
 
 		public static void purchaseProduct(string sku) {
@@ -40,8 +47,7 @@ namespace Prime31 {
 		internal static void billingSupported() { billingSupportedEvent?.Invoke(); }
 
 		internal static void inventory(List<GoogleSkuInfo> skus) {
-			if (skus == null) queryInventoryFailedEvent?.Invoke("no store here (stand-in)");
-			else queryInventorySucceededEvent?.Invoke(new List<GooglePurchase>(), skus);
+			queryInventorySucceededEvent?.Invoke(new List<GooglePurchase>(), skus);
 		}
 
 		internal static void purchase(string sku, bool paid) {
