@@ -12,7 +12,6 @@ namespace I2.Loc {
 
 		// Path of the terms file (data/terms.csv); set by the host, read on the first lookup.
 		public static string TermsFile {
-			get { return file; }
 			set { file = value; terms = null; }
 		}
 

@@ -11,7 +11,6 @@ namespace UnityEngine {
 		internal bool active = true, inScene = true, keep;
 		internal List<Component> comps = new List<Component>();
 
-		public GameObject() : this("New Game Object") {}
 		public GameObject(string name) {
 			this.name = name;
 			transform = new Transform { go = this };
@@ -39,20 +38,20 @@ namespace UnityEngine {
 			foreach (var c in comps) if (type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		// Depth first, the object itself first; inactive objects only when asked for.
-		void Collect<T>(List<T> list, bool inactive) {
-			if (!inactive && !activeInHierarchy) return;
+		// Depth first, the object itself first; active objects only.
+		void Collect<T>(List<T> list) {
+			if (!activeInHierarchy) return;
 			foreach (var c in comps) if (c is T t) list.Add(t);
-			foreach (var ch in transform.children) ch.gameObject.Collect(list, inactive);
+			foreach (var ch in transform.children) ch.gameObject.Collect(list);
 		}
 		public T GetComponentInChildren<T>() {
 			var l = new List<T>();
-			Collect(l, false);
+			Collect(l);
 			return l.Count > 0 ? l[0] : default;
 		}
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
+		public T[] GetComponentsInChildren<T>() {
 			var l = new List<T>();
-			Collect(l, includeInactive);
+			Collect(l);
 			return l.ToArray();
 		}
 
@@ -103,7 +102,7 @@ namespace UnityEngine {
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }

@@ -7,7 +7,6 @@ namespace UnityEngine {
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero { get { return new Vector2(0, 0); } }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
 	}
 
 	public struct Vector3 {
@@ -19,10 +18,7 @@ namespace UnityEngine {
 		public static Vector3 down { get { return new Vector3(0, -1, 0); } }
 		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
 		public static Vector3 right { get { return new Vector3(1, 0, 0); } }
-		public float this[int i] {
-			get { return i == 0 ? x : i == 1 ? y : z; }
-			set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; }
-		}
+		public float this[int i] { get { return i == 0 ? x : i == 1 ? y : z; } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -120,14 +116,12 @@ namespace UnityEngine {
 		public const float Infinity = float.PositiveInfinity;
 		public const float Rad2Deg = (float)(180 / Math.PI);
 		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Min(params float[] values) {
 			if (values.Length == 0) return 0;
 			float m = values[0];
 			foreach (var v in values) if (v < m) m = v;
 			return m;
 		}
-		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
@@ -140,6 +134,5 @@ namespace UnityEngine {
 		public static float value { get { return (float)r.NextDouble(); } }
 		// The maximum is excluded.
 		public static int Range(int min, int max) { return max <= min ? min : r.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)r.NextDouble() * (max - min); }
 	}
 }
