@@ -352,10 +352,11 @@ public class GUIImpl : MonoBehaviour
 	private void WatchAd()
 	{
 		ShowOptions so = new ShowOptions ();
-		// Whatever the ad result, the callback arms the selected guardian at no mana cost.
+		// An ad watched to the end arms the selected guardian at no mana cost.
 		so.resultCallback = (ShowResult result) =>
 		{
-			BuyGuardian(true);
+			if (result == ShowResult.Finished)
+				BuyGuardian(true);
 		};
 		Advertisement.Show(null, so);
 	}
@@ -1436,8 +1437,8 @@ public class GUIImpl : MonoBehaviour
 		SV.showExit = true;
 		DisableMenus(true);
 
-		// Adds Time.time, the seconds since startup, to the stored play time.
-		PlayerPrefs.SetFloat("PlayedTime", PlayerPrefs.GetFloat("PlayedTime")+Time.time);
+		// Adds the seconds since this level loaded to the stored play time.
+		PlayerPrefs.SetFloat("PlayedTime", PlayerPrefs.GetFloat("PlayedTime")+Time.timeSinceLevelLoad);
 
 		if(flag)
 			StartCoroutine(SetLevel(GUILogic.levelName, 1));

@@ -262,7 +262,7 @@ public class GUILogic : MonoBehaviour {
 				// hint back and restarts the buy steps.
 				if (!helpStatus.startBattle && GameHandler.towerBuild == 0) {
 					help.towerBase.SetActive (true);
-					helpStatus.towerBase = true;
+					helpStatus.towerBase = false;
 					helpStatus.towerButton = false;
 					helpStatus.towerBuy = false;
 				}

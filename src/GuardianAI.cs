@@ -408,7 +408,7 @@ public class GuardianAI : Pathfinding {
             controller.SimpleMove(directionF*upgLevel.speed);
             anim.CrossFade("running");
             //Check if the guardian is close to the destiny
-            if(Vector3.Distance(_transform.position,Path[0])<1f){
+            if(Path.Count>0 && Vector3.Distance(_transform.position,Path[0])<1f){
                 Path.RemoveAt(0);
             }
         }
@@ -448,7 +448,7 @@ public class GuardianAI : Pathfinding {
     }
 
     private IEnumerator OnDespawn(){
-        if(deathEffect){
+        if(despawnEffect){
             PoolManager.Pools["Particles"].Spawn(despawnEffect,_transform.position,Quaternion.identity);
         }
         for(int i=0;i<inRange.Count;i++){

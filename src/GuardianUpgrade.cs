@@ -627,6 +627,7 @@ public class GuardianUpgrade : MonoBehaviour
         panels.mainMenu.SetActive(false);
         panels.help.SetActive(false);
         panels.levelSelect.SetActive(true);
+        buttons.gameMode.GetComponentInChildren<Text>().text = Localize("CAMPAIGN");
 
         Text textDifficulty = buttons.difficulty.GetComponentInChildren<Text>();
         switch (SV.difficulty)

@@ -103,8 +103,11 @@ public class IAPManager : MonoBehaviour
 	void OnVideoFinished(bool ad_was_shown)
 	{
 		Debug.Log("On Video Finished");
+		if (!ad_was_shown)
+			return;
 		SV.crystals += 300;
 		PlayerPrefs.SetInt ("Crystals", SV.crystals);
+		PlayerPrefs.SetInt ("LastTimeVideoAd", (int)DateTime.Now.toEpochTime());
 	}
 
 	void OnV4VCResult(bool success, string name, int amount)
@@ -138,8 +141,11 @@ public class IAPManager : MonoBehaviour
 		{
 			ShowOptions options = new ShowOptions();
 			options.resultCallback = result => {
+				if (result != ShowResult.Finished)
+					return;
 				SV.crystals += 300;
 				PlayerPrefs.SetInt ("Crystals", SV.crystals);
+				PlayerPrefs.SetInt ("LastTimeVideoAd", (int)DateTime.Now.toEpochTime());
 			};
 			Advertisement.Show(null, options);
 		}
@@ -264,7 +270,7 @@ public class IAPManager : MonoBehaviour
 	void LateUpdate () {
 		if (!panelIAP.activeSelf)
 			return;
-		if (Advertisement.isReady() || AdColony.IsV4VCAvailable (zoneID)){
+		if ((Advertisement.isReady() || AdColony.IsV4VCAvailable (zoneID)) && (PlayerPrefs.GetInt ("LastTimeVideoAd") + videoAdInterval) < DateTime.Now.toEpochTime()){
 			videoAd.GetComponent<Button> ().enabled = true;
 			videoAd.GetComponent<Image> ().sprite = adAvailable;
 			adLabel.text = ScriptLocalization.Get ("watchAd");

@@ -25,7 +25,7 @@ public class VideoAdManager: MonoBehaviour
 	private void OnVideoFinished(bool ad_was_shown)
 	{
 		Debug.Log("On Video Finished");
-		StartCoroutine(AddCrystals());
+		if(ad_was_shown) StartCoroutine(AddCrystals());
 	}
 	
 	private void OnV4VCResult(bool success, string name, int amount)
@@ -51,7 +51,7 @@ public class VideoAdManager: MonoBehaviour
 		else if(Advertisement.isReady(null))
 		{
 			ShowOptions options = new ShowOptions();
-			options.resultCallback = (result) => { StartCoroutine(AddCrystals()); };
+			options.resultCallback = (result) => { if(result == ShowResult.Finished) StartCoroutine(AddCrystals()); };
 			Advertisement.Show(null, options);
 		}
 	}

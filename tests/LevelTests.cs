@@ -89,8 +89,12 @@ public class LevelTests : Lv {
 	[Fact]
 	public void J16_Guardians() {
 		Play.Start("Level12");
-		// too little mana for Zagi: a video gives him free
-		Play.Do("wait 2\ntap zagi");
+		// too little mana for Zagi: a video gives him free, a skipped one doesn't
+		UnityEngine.Advertisements.Advertisement.testSkipped = true;
+		Play.Do("wait 2\ntap zagi\ntap VideoButton\ntap 5 5");
+		Assert.Null(Play.Find("Zagi"));
+		UnityEngine.Advertisements.Advertisement.testSkipped = false;
+		Play.Do("tap zagi");
 		Assert.Contains("DISABLED", Play.Sprite("GuardianButton"));
 		float mana = GameHandler.mana;
 		Play.Do("tap VideoButton\ntap 5 5");
@@ -215,6 +219,14 @@ public class LevelTests : Lv {
 		Assert.Equal("25.2", Play.Text("totalCrystals"));
 		Assert.Equal("Thank you!", Play.Text("showAd"));
 		Lv.NoError();
+		// a skipped Unity Ads video, with no AdColony video in the zone, adds nothing
+		Play.Start("Level12", ("Crystals", 10));
+		Play.Do("wait 2");
+		Play.Get<VideoAdManager>().zoneID = "none";
+		UnityEngine.Advertisements.Advertisement.testSkipped = true;
+		Play.Do("key V\nwait 4\ntap showAd\nwait 0.2");
+		Assert.Equal(31, PlayerPrefs.GetInt("Crystals"));
+		Assert.Equal("21", Play.Text("totalCrystals"));
 	}
 
 	[Fact]

@@ -141,6 +141,11 @@ public class MapTests {
 		Play.Start("Levels", ("LastTimeShareFacebook", (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 86000));
 		Play.Do("wait 1.1\ntap store\nwait 0.1");
 		Assert.False(On("facebook"));
+		// a skipped Unity Ads video, with no AdColony video in the zone, gives nothing
+		Play.Get<IAPManager>().zoneID = "none";
+		UnityEngine.Advertisements.Advertisement.testSkipped = true;
+		Play.Do("tap videoAd");
+		Assert.Equal(0, Crystals);
 	}
 
 	// Job 11: Close and Escape close a panel; Escape on the bare map goes back to MainMenu

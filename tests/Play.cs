@@ -39,6 +39,7 @@ public static class Play {
 		GuardianUpgrade.currentLevelName = null;
 		GuardianUpgrade.isInteractive = false;
 		Prime31.GoogleIAB.testPaid = false;
+		UnityEngine.Advertisements.Advertisement.testSkipped = false;
 		I2.Loc.LocalizationManager.CurrentLanguage = "English";
 		Application.systemLanguage = SystemLanguage.English;
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;

@@ -13,7 +13,7 @@ namespace UnityEngine {
 
 		internal static List<GameObject> all = new List<GameObject>(); // live scene objects, creation order
 		internal static int hold; // > 0 while a scene is built or a copy made: no Awake yet
-		internal static double time, unscaled;
+		internal static double time, unscaled, levelStart;
 		internal static int frame;
 		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		internal static bool pointer;
@@ -38,6 +38,7 @@ namespace UnityEngine {
 			if (!scenes.TryGetValue(name, out var build)) { Debug.LogError("Level '" + name + "' couldn't be loaded"); return; }
 			foreach (var g in all.ToArray()) if (g.transform.parent is null && !g.keep) Kill(g);
 			Application.loadedLevelName = name;
+			levelStart = time;
 			hold++;
 			try { build(); } finally { hold--; }
 			foreach (var g in all.ToArray()) foreach (var c in g.comps.ToArray()) Refresh(c);

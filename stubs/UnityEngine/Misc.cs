@@ -10,6 +10,7 @@ namespace UnityEngine {
 	public static class Time {
 		public static float timeScale = 1f;
 		public static float time { get { return (float)Engine.time; } }
+		public static float timeSinceLevelLoad { get { return (float)(Engine.time - Engine.levelStart); } }
 		public static float deltaTime { get; internal set; } = Engine.FrameTime;
 		public static int frameCount { get { return Engine.frame; } }
 		public static float realtimeSinceStartup { get { return (float)Engine.unscaled; } }
