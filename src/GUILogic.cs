@@ -117,7 +117,7 @@ public class GUILogic : MonoBehaviour {
 		towerContainer = GameObject.Find ("Tower Manager").transform;
 		guardianContainer = GameObject.Find ("Guardian Manager").transform;
 
-		if (levelName == "Level11" && SV.gameMode == 0) {
+		if (levelName == "Level11" && SV.gameMode == GameMode.Levels) {
 			help.towerBase.SetActive (true);
 			helpStatus.startBattle = false;
 			helpStatus.towerBase = false;
@@ -138,14 +138,14 @@ public class GUILogic : MonoBehaviour {
 	void Update () {
 		RaycastAll ();
 
-		if (levelName == "Level11" && SV.gameMode == 0) {
+		if (levelName == "Level11" && SV.gameMode == GameMode.Levels) {
 			if (GameHandler.enemiesAlive == 1 && !helpStatus.enemy) {
 				helpStatus.enemy = true;
 				Invoke ("ShowEnemyHelp", 5f);
 			}
 		}
 
-		if (levelName == "Level11" && SV.gameMode == 0) {
+		if (levelName == "Level11" && SV.gameMode == GameMode.Levels) {
 			// While a guardian is chosen for placement, the road hint is shown. It marks either
 			// the free-guardian step or the paid road step as done.
 			if((!helpStatus.road || !helpStatus.freeGuardian) && GUIImpl.selectedGuardianIndex != -1) {
@@ -249,7 +249,7 @@ public class GUILogic : MonoBehaviour {
 			if (SV.showExit) {
 				return;
 			}
-			if (levelName == "Level11" && SV.gameMode == 0) {
+			if (levelName == "Level11" && SV.gameMode == GameMode.Levels) {
 				help.towerButton.SetActive (false);
 				help.towerBuy.SetActive (false);
 				help.startBattle.SetActive (false);
@@ -283,7 +283,7 @@ public class GUILogic : MonoBehaviour {
 			eventSystem.RaycastAll (pointer, hits_UI);
 			foreach(RaycastResult hit in hits_UI) {
 				if (hit.gameObject.transform.parent.name.Equals ("TowersPanel")) {
-					if(levelName == "Level11" && !helpStatus.towerBuy && SV.gameMode == 0)  {
+					if(levelName == "Level11" && !helpStatus.towerBuy && SV.gameMode == GameMode.Levels)  {
 						help.towerBase.SetActive(false);
 						help.towerBuy.SetActive(true);
 						helpStatus.towerBuy = true;
@@ -296,7 +296,7 @@ public class GUILogic : MonoBehaviour {
 				}
 
 				if (hit.gameObject.transform.parent.name.Equals ("GuardiansPanel")) {
-					if(levelName == "Level11" && SV.gameMode == 0){
+					if(levelName == "Level11" && SV.gameMode == GameMode.Levels){
 						if (help.guardianButton.activeSelf) {
 							help.guardianButton.SetActive (false);
 							help.buyGuardian.SetActive (true);
@@ -357,7 +357,7 @@ public class GUILogic : MonoBehaviour {
 					if (guardianAI) {
 						ReleaseGuardian();
 					}
-					if(levelName == "Level11" && SV.gameMode == 0 && help.upgradeTower.activeSelf) {
+					if(levelName == "Level11" && SV.gameMode == GameMode.Levels && help.upgradeTower.activeSelf) {
 						help.upgradeTower.SetActive(false);
 						help.sellTower.SetActive(true);
 						help.upgradeTower2.SetActive(true);
@@ -369,7 +369,7 @@ public class GUILogic : MonoBehaviour {
 			// TRIGGER FOR GRID
 			else if(Physics.Raycast(ray, out gridHit, 300.0f, SV.gridMask))
 			{
-				if(levelName == "Level11" && SV.gameMode == 0){
+				if(levelName == "Level11" && SV.gameMode == GameMode.Levels){
 					// During the first-level tutorial, only Grid1 can be chosen until the
 					// tower-base hint step is done.
 					if(gridHit.transform.name != "Grid1" && !helpStatus.towerBase) {
@@ -668,7 +668,7 @@ public class GUILogic : MonoBehaviour {
 			PlayGameServices.unlockAchievement ("ACHIEVEMENT_ID_TOWERS_200", true);
 		}
 
-		if (levelName == "Level11" && SV.gameMode == 0 && !helpStatus.startBattle) {
+		if (levelName == "Level11" && SV.gameMode == GameMode.Levels && !helpStatus.startBattle) {
 			help.startBattle.SetActive(true);
 			help.towerBase.SetActive(false);
 			helpStatus.startBattle = true;

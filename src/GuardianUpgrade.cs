@@ -613,7 +613,7 @@ public class GuardianUpgrade : MonoBehaviour
         buttons.startLevel.gameObject.SetActive(true);
         labels.levelName.text = props.title;
         labels.modeDesc.text = Localize("campaignDesc");
-        SV.gameMode = 0;
+        SV.gameMode = GameMode.Levels;
         // The first time Level11 is played, the difficulty is forced to normal (0). SetDifficulty
         // refuses to change it under the same condition.
         if (currentLevelName == "Level11" && PlayerPrefs.GetInt(currentLevelName) < 1)
@@ -1286,7 +1286,7 @@ public class GuardianUpgrade : MonoBehaviour
     {
         AudioManager.Play2D(tapClip);
         Text text = button.GetComponentInChildren<Text>();
-        if (SV.gameMode == 0)
+        if (SV.gameMode == GameMode.Levels)
         {
             //GAME PLAY
             text.text = Localize("GUARDIAN");
@@ -1296,7 +1296,7 @@ public class GuardianUpgrade : MonoBehaviour
                 buttons.startLevel.gameObject.SetActive(false);
                 labels.warning.gameObject.SetActive(true);
             }
-            SV.gameMode = 1;
+            SV.gameMode = GameMode.Survival;
         }
         else
         {
@@ -1304,7 +1304,7 @@ public class GuardianUpgrade : MonoBehaviour
             labels.modeDesc.text = Localize("campaignDesc");
             buttons.startLevel.gameObject.SetActive(true);
             labels.warning.gameObject.SetActive(false);
-            SV.gameMode = 0;
+            SV.gameMode = GameMode.Levels;
         }
     }
 

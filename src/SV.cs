@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class SV : MonoBehaviour 
 { 
-	public static int gameMode = 0;
+	public static int gameMode = GameMode.Levels;
 	public static int difficulty = 0;
 	
 	public static int defaultMask;

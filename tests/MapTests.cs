@@ -58,9 +58,9 @@ public class MapTests {
 		Play.Do("tap difficulty");
 		Assert.Equal(("Normal", 0, 0), (Play.Text("difficulty"), SV.difficulty, PlayerPrefs.GetInt("Difficulty")));
 		Play.Do("tap gameMode");
-		Assert.Equal(("GUARDIAN", 1), (Play.Text("gameMode"), SV.gameMode));
+		Assert.Equal(("GUARDIAN", GameMode.Survival), (Play.Text("gameMode"), SV.gameMode));
 		Play.Do("tap gameMode");
-		Assert.Equal(("CAMPAIGN", 0), (Play.Text("gameMode"), SV.gameMode));
+		Assert.Equal(("CAMPAIGN", GameMode.Levels), (Play.Text("gameMode"), SV.gameMode));
 		Play.Do("tap startLevel");
 		Assert.True(Play.Shown("loading") && !Play.Shown("levelSelect"));
 		Assert.Equal("Level12", GuardianUpgrade.currentLevelName);
