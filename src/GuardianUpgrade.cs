@@ -150,7 +150,7 @@ public class GuardianUpgrade : MonoBehaviour
     public List<Texture> enemyAvatar;
     public List<Sprite> guardianAvatars = new List<Sprite>();
     public List<Sprite> towerAvatars = new List<Sprite>();
-    int curretTowerLevel;
+    int currentTowerLevel;
     private AudioSource audioManager;
     public List<Button> encyclopediaButtons;
     public List<GameObject> encyclopediaReff;
@@ -892,7 +892,7 @@ public class GuardianUpgrade : MonoBehaviour
         // The level is the number of slots already bought, which makes it also the index of the
         // next slot to buy. For example, level 2 shows slots 0 and 1 as bought and slot 2 as
         // available.
-        curretTowerLevel = SV.upgTowers[tower];
+        currentTowerLevel = SV.upgTowers[tower];
 
         // The upgrade button starts hidden. SetTowerUpgradeLevel shows it only when the
         // highlighted slot is purchasable.
@@ -903,11 +903,11 @@ public class GuardianUpgrade : MonoBehaviour
             //PROPERTIES
             panels.upgradeLevels.SetActive(false);
             panels.upgradeProps.SetActive(true);
-            if (curretTowerLevel == 0)
+            if (currentTowerLevel == 0)
             {
                 upgradeLevels.gold.GetComponent<Image>().sprite = sprites.agold;
             }
-            else if (curretTowerLevel > 0)
+            else if (currentTowerLevel > 0)
             {
                 upgradeLevels.gold.GetComponent<Image>().sprite = sprites.gold;
             }
@@ -915,11 +915,11 @@ public class GuardianUpgrade : MonoBehaviour
             {
                 upgradeLevels.gold.GetComponent<Image>().sprite = sprites.igold;
             }
-            if (curretTowerLevel == 1)
+            if (currentTowerLevel == 1)
             {
                 upgradeLevels.mana.GetComponent<Image>().sprite = sprites.amana;
             }
-            else if (curretTowerLevel > 1)
+            else if (currentTowerLevel > 1)
             {
                 upgradeLevels.mana.GetComponent<Image>().sprite = sprites.mana;
             }
@@ -927,11 +927,11 @@ public class GuardianUpgrade : MonoBehaviour
             {
                 upgradeLevels.mana.GetComponent<Image>().sprite = sprites.imana;
             }
-            if (curretTowerLevel == 2)
+            if (currentTowerLevel == 2)
             {
                 upgradeLevels.manaSpeed.GetComponent<Image>().sprite = sprites.amanaSpeed;
             }
-            else if (curretTowerLevel > 2)
+            else if (currentTowerLevel > 2)
             {
                 upgradeLevels.manaSpeed.GetComponent<Image>().sprite = sprites.manaSpeed;
             }
@@ -939,11 +939,11 @@ public class GuardianUpgrade : MonoBehaviour
             {
                 upgradeLevels.manaSpeed.GetComponent<Image>().sprite = sprites.imanaSpeed;
             }
-            if (curretTowerLevel == 3)
+            if (currentTowerLevel == 3)
             {
                 upgradeLevels.health.GetComponent<Image>().sprite = sprites.ahealth;
             }
-            else if (curretTowerLevel > 3)
+            else if (currentTowerLevel > 3)
             {
                 upgradeLevels.health.GetComponent<Image>().sprite = sprites.health;
             }
@@ -951,11 +951,11 @@ public class GuardianUpgrade : MonoBehaviour
             {
                 upgradeLevels.health.GetComponent<Image>().sprite = sprites.ihealth;
             }
-            if (curretTowerLevel == 4)
+            if (currentTowerLevel == 4)
             {
                 upgradeLevels.crystals.GetComponent<Image>().sprite = sprites.acrystals;
             }
-            else if (curretTowerLevel > 4)
+            else if (currentTowerLevel > 4)
             {
                 upgradeLevels.crystals.GetComponent<Image>().sprite = sprites.crystals;
             }
@@ -963,11 +963,11 @@ public class GuardianUpgrade : MonoBehaviour
             {
                 upgradeLevels.crystals.GetComponent<Image>().sprite = sprites.icrystals;
             }
-            if (curretTowerLevel == 5)
+            if (currentTowerLevel == 5)
             {
                 upgradeLevels.coins.GetComponent<Image>().sprite = sprites.acoins;
             }
-            else if (curretTowerLevel > 5)
+            else if (currentTowerLevel > 5)
             {
                 upgradeLevels.coins.GetComponent<Image>().sprite = sprites.coins;
             }
@@ -975,11 +975,11 @@ public class GuardianUpgrade : MonoBehaviour
             {
                 upgradeLevels.coins.GetComponent<Image>().sprite = sprites.icoins;
             }
-            if (curretTowerLevel == 6)
+            if (currentTowerLevel == 6)
             {
                 upgradeLevels.totalMana.GetComponent<Image>().sprite = sprites.atotalMana;
             }
-            else if (curretTowerLevel > 6)
+            else if (currentTowerLevel > 6)
             {
                 upgradeLevels.totalMana.GetComponent<Image>().sprite = sprites.totalMana;
             }
@@ -993,11 +993,11 @@ public class GuardianUpgrade : MonoBehaviour
             //NORMAL TOWER
             panels.upgradeLevels.SetActive(true);
             panels.upgradeProps.SetActive(false);
-            if (curretTowerLevel == 0)
+            if (currentTowerLevel == 0)
             {
                 upgradeLevels.damage.GetComponent<Image>().sprite = sprites.adamage; 
             }
-            else if (curretTowerLevel > 0)
+            else if (currentTowerLevel > 0)
             {
                 upgradeLevels.damage.GetComponent<Image>().sprite = sprites.damage;
             }
@@ -1005,11 +1005,11 @@ public class GuardianUpgrade : MonoBehaviour
             {
                 upgradeLevels.damage.GetComponent<Image>().sprite = sprites.idamage;
             }
-            if (curretTowerLevel == 1)
+            if (currentTowerLevel == 1)
             {
                 upgradeLevels.range.GetComponent<Image>().sprite = sprites.arange;
             }
-            else if (curretTowerLevel > 1)
+            else if (currentTowerLevel > 1)
             {
                 upgradeLevels.range.GetComponent<Image>().sprite = sprites.range;
             }
@@ -1017,11 +1017,11 @@ public class GuardianUpgrade : MonoBehaviour
             {
                 upgradeLevels.range.GetComponent<Image>().sprite = sprites.irange;
             }
-            if (curretTowerLevel == 2)
+            if (currentTowerLevel == 2)
             {
                 upgradeLevels.costs.GetComponent<Image>().sprite = sprites.acosts;
             }
-            else if (curretTowerLevel > 2)
+            else if (currentTowerLevel > 2)
             {
                 upgradeLevels.costs.GetComponent<Image>().sprite = sprites.costs;
             }
@@ -1029,11 +1029,11 @@ public class GuardianUpgrade : MonoBehaviour
             {
                 upgradeLevels.costs.GetComponent<Image>().sprite = sprites.icosts;
             }
-            if (curretTowerLevel == 3)
+            if (currentTowerLevel == 3)
             {
                 upgradeLevels.time.GetComponent<Image>().sprite = sprites.atime;
             }
-            else if (curretTowerLevel > 3)
+            else if (currentTowerLevel > 3)
             {
                 upgradeLevels.time.GetComponent<Image>().sprite = sprites.time;
             }
@@ -1041,11 +1041,11 @@ public class GuardianUpgrade : MonoBehaviour
             {
                 upgradeLevels.time.GetComponent<Image>().sprite = sprites.itime;
             }
-            if (curretTowerLevel == 4)
+            if (currentTowerLevel == 4)
             {
                 upgradeLevels.sold.GetComponent<Image>().sprite = sprites.asold;
             }
-            else if (curretTowerLevel > 4)
+            else if (currentTowerLevel > 4)
             {
                 upgradeLevels.sold.GetComponent<Image>().sprite = sprites.sold;
             }
@@ -1053,11 +1053,11 @@ public class GuardianUpgrade : MonoBehaviour
             {
                 upgradeLevels.sold.GetComponent<Image>().sprite = sprites.isold;
             }
-            if (curretTowerLevel == 5)
+            if (currentTowerLevel == 5)
             {
                 upgradeLevels.extra.GetComponent<Image>().sprite = sprites.aextra;
             }
-            else if (curretTowerLevel > 5)
+            else if (currentTowerLevel > 5)
             {
                 upgradeLevels.extra.GetComponent<Image>().sprite = sprites.extra;
             }
@@ -1068,7 +1068,7 @@ public class GuardianUpgrade : MonoBehaviour
         }
         // The next purchasable slot is highlighted by default. Once every slot is bought, the
         // level falls outside the switch and the default case highlights the first slot.
-        SetTowerUpgradeLevel(curretTowerLevel);
+        SetTowerUpgradeLevel(currentTowerLevel);
     }
 
     /// <summary>
@@ -1204,34 +1204,34 @@ public class GuardianUpgrade : MonoBehaviour
             PlayerPrefs.SetInt("Crystals", SV.crystals);
             // Buying always advances the stored level by one. This matches the slot bought only
             // because the purchasable slot is the one whose index equals the current level.
-            curretTowerLevel ++;
+            currentTowerLevel ++;
             switch (selectedTowerIndex)
             {
                 case 0: //Arbalet
-                    SV.upgTowers["Arbalet"] = curretTowerLevel;
-                    PlayerPrefs.SetInt("Arbalet", curretTowerLevel);
+                    SV.upgTowers["Arbalet"] = currentTowerLevel;
+                    PlayerPrefs.SetInt("Arbalet", currentTowerLevel);
                     SetTower("Arbalet", 0);
                     break;
                 case 1: //Thunder
-                    SV.upgTowers["Thunder"] = curretTowerLevel;
-                    PlayerPrefs.SetInt("Thunder", curretTowerLevel);
+                    SV.upgTowers["Thunder"] = currentTowerLevel;
+                    PlayerPrefs.SetInt("Thunder", currentTowerLevel);
                     SetTower("Thunder", 1);
                     break;
                 case 2: //Catapult
-                    SV.upgTowers["Catapult"] = curretTowerLevel;
-                    PlayerPrefs.SetInt("Catapult", curretTowerLevel);
+                    SV.upgTowers["Catapult"] = currentTowerLevel;
+                    PlayerPrefs.SetInt("Catapult", currentTowerLevel);
                     SetTower("Catapult", 2);
                     break;
                 case 3: //Cannon
-                    SV.upgTowers["Cannon"] = curretTowerLevel;
-                    PlayerPrefs.SetInt("Cannon", curretTowerLevel);
+                    SV.upgTowers["Cannon"] = currentTowerLevel;
+                    PlayerPrefs.SetInt("Cannon", currentTowerLevel);
                     SetTower("Cannon", 3);
                     break;
                 case 4: //Properties
                     // Properties are saved under the "Props" key, which is the same key SetTower
                     // reads from SV.upgTowers.
-                    SV.upgTowers["Props"] = curretTowerLevel;
-                    PlayerPrefs.SetInt("Props", curretTowerLevel);
+                    SV.upgTowers["Props"] = currentTowerLevel;
+                    PlayerPrefs.SetInt("Props", currentTowerLevel);
                     SetTower("Props", 4);
                     break;
                 default:
