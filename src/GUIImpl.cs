@@ -1171,7 +1171,7 @@ public class GUIImpl : MonoBehaviour
 
 		// Polls every frame until the tooltip closes, switching the upgrade sprite as
 		// affordability changes.
-		Image button = buttons.button_upgrade.GetComponent<Image>();;
+		Image button = buttons.button_upgrade.GetComponent<Image>();
 		while (true)
 		{
 			if (panels.tooltip.activeSelf == false)

@@ -131,8 +131,7 @@ public class GUILogic : MonoBehaviour {
 
 		// Needs at least four guardian entries. The cheapest price decides when the guardian
 		// button hint appears.
-		float[] tempPrices = { guardianScript.guardianAI [0].GetPrice (), guardianScript.guardianAI [1].GetPrice (), guardianScript.guardianAI [2].GetPrice (), guardianScript.guardianAI [3].GetPrice () };
-		this.guardianPrices = tempPrices;
+		this.guardianPrices = new float[] { guardianScript.guardianAI [0].GetPrice (), guardianScript.guardianAI [1].GetPrice (), guardianScript.guardianAI [2].GetPrice (), guardianScript.guardianAI [3].GetPrice () };
 	}
 
 	void Update () {
@@ -426,7 +425,7 @@ public class GUILogic : MonoBehaviour {
 					// A guardian picked from the panel but not yet placed is installed at the
 					// clicked point.
 					if(GUIImpl.selectedGuardianIndex != -1) {
-						gameObject.SendMessage("InstallGuardian", (Vector3)towHit.point, SendMessageOptions.DontRequireReceiver);
+						gameObject.SendMessage("InstallGuardian", towHit.point, SendMessageOptions.DontRequireReceiver);
 						if(help.road != null && levelName == "Level11" && help.road.activeSelf) {
 							help.road.SetActive(false);
 							helpStatus.road = true;

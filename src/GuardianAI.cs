@@ -242,7 +242,7 @@ public class GuardianAI : Pathfinding {
             // to 4 sideways. Otherwise they land evenly, so 3 projectiles land 15, 10 and 5 units
             // ahead.
             if(upgLevel.expProjectileCount>3){
-                proj.endPos=_transform.position+_transform.forward*(float)Random.Range(1,15)+_transform.right*(float)Random.Range(-5,5);
+                proj.endPos=_transform.position+_transform.forward*Random.Range(1,15)+_transform.right*Random.Range(-5,5);
             }else{
                 proj.endPos=_transform.position+(_transform.forward*15f*(1f/3f)*iter);
             }
