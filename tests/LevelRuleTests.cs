@@ -1,4 +1,4 @@
-// The rules a level's jobs rest on: prices, grid spots, rewards and stars, the DISABLED sprites, lives, gold
+// The rules a level rests on: prices, grid spots, rewards and stars, the DISABLED sprites, lives, gold
 using System.Linq;
 using UnityEngine;
 using Xunit;

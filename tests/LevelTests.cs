@@ -1,4 +1,4 @@
-// A level's jobs (13-25), played through the level scene as the start builds it
+// A level, played through the level scene as the start builds it
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,7 +29,7 @@ public class LevelTests : Lv {
 	const string FreeZagi = "tap zagi\ntap VideoButton\ntap 5 5";
 
 	[Fact]
-	public void J13_LevelOpens() {
+	public void LevelOpens() {
 		Play.Start("Level12", ("Props", 4), ("Zagi", 3));
 		Play.Do("wait 0.6");
 		Assert.True(Play.Shown("clouds"));
@@ -49,7 +49,7 @@ public class LevelTests : Lv {
 	}
 
 	[Fact]
-	public void J14_BuildTower() {
+	public void BuildTower() {
 		Play.Start("Level12");
 		Play.Do(Build + "\nwait 1");
 		Transform tower = Play.Find("Arbalet").transform;
@@ -66,7 +66,7 @@ public class LevelTests : Lv {
 	}
 
 	[Fact]
-	public void J15_TowerMenuUpgradeSell() {
+	public void TowerMenuUpgradeSell() {
 		Play.Start("Level12");
 		Play.Do(Build + "\nwait 2\ntap Arbalet");
 		Assert.Equal("Average", Play.Text("label1"));
@@ -87,7 +87,7 @@ public class LevelTests : Lv {
 	}
 
 	[Fact]
-	public void J16_Guardians() {
+	public void Guardians() {
 		Play.Start("Level12");
 		// too little mana for Zagi: a video gives him free, a skipped one doesn't
 		UnityEngine.Advertisements.Advertisement.testSkipped = true;
@@ -111,7 +111,7 @@ public class LevelTests : Lv {
 	}
 
 	[Fact]
-	public void J17_MoveGuardian() {
+	public void MoveGuardian() {
 		Play.Start("Level12");
 		Play.Do("wait 2\n" + FreeZagi + "\nwait 1\ntap Zagi");
 		GuardianAI zagi = Play.Find("Zagi").GetComponent<GuardianAI>();
@@ -127,7 +127,7 @@ public class LevelTests : Lv {
 	}
 
 	[Fact]
-	public void J18_Battle() {
+	public void Battle() {
 		Play.Start("Level12");
 		Play.Do(Build + "\ntap zagi\ntap VideoButton\ntap 20 14\nwait 2\ntap startBattle\nwait 4");
 		Assert.Equal("1/3", Play.Text("waveLabel"));
@@ -147,7 +147,7 @@ public class LevelTests : Lv {
 	}
 
 	[Fact]
-	public void J19_EnemyInfo() {
+	public void EnemyInfo() {
 		Play.Start("Level12");
 		SV.difficulty = 2;
 		Play.Do("wait 2\ntap startBattle\nwait 2\ntap Goblin 1");
@@ -165,7 +165,7 @@ public class LevelTests : Lv {
 	}
 
 	[Fact]
-	public void J20_Pause() {
+	public void Pause() {
 		Play.Start("Level12");
 		Play.Do("wait 2\ntap button_pause");
 		Assert.True(Play.Shown("pause"));
@@ -200,7 +200,7 @@ public class LevelTests : Lv {
 	}
 
 	[Fact]
-	public void J21_Victory() {
+	public void Victory() {
 		Play.Start("Level12", ("Crystals", 10));
 		Play.Do("wait 2\nkey V\nwait 0.5");
 		Assert.False(Play.Shown("victory"));
@@ -230,7 +230,7 @@ public class LevelTests : Lv {
 	}
 
 	[Fact]
-	public void J22_Defeat() {
+	public void Defeat() {
 		Play.Start("Level12");
 		Play.Do(Build + "\nkey D\nwait 1.1");
 		Assert.True(Play.Shown("defeat"));
@@ -261,7 +261,7 @@ public class LevelTests : Lv {
 	}
 
 	[Fact]
-	public void J23_Tutorial() {
+	public void Tutorial() {
 		Play.Start("Level11");
 		var hints = Hints(Build + "\ntap startBattle\nwait 10");
 		// the first enemy's hint pauses until the next tap
@@ -274,7 +274,7 @@ public class LevelTests : Lv {
 	}
 
 	[Fact]
-	public void J24_GuardianButtons() {
+	public void GuardianButtons() {
 		Play.Start("Level12");
 		Play.Do("wait 2");
 		Image pepo = Play.Find("pepo").GetComponent<Image>(), zagi = Play.Find("zagi").GetComponent<Image>();
@@ -303,7 +303,7 @@ public class LevelTests : Lv {
 	}
 
 	[Fact]
-	public void J25_Effects() {
+	public void Effects() {
 		Play.Start("Level12");
 		Play.Do(Build + "\n" + FreeZagi + "\nwait 2\ntap startBattle\nwait 3.3");
 		Assert.Equal(-Time.time * 0.5f, Play.Find("River").renderer.material.mainTextureOffset.x, 4);

@@ -1,4 +1,4 @@
-// The level map (Levels): jobs 4-12, then the rules they rest on
+// The level map (Levels), then the rules it rests on
 using System.Collections.Generic;
 using System.Linq;
 using Prime31;
@@ -19,7 +19,7 @@ public class MapTests {
 		return Play.Find(button).GetComponent<Button>().enabled;
 	}
 
-	// Job 4: fade, clouds, then the menu with the crystals and the help (only Level11 can be chosen);
+	// Fade, clouds, then the menu with the crystals and the help (only Level11 can be chosen);
 	// congratulations on the way back from Level44
 	[Fact]
 	public void MapOpens() {
@@ -44,7 +44,7 @@ public class MapTests {
 		Assert.DoesNotContain("Error:", Play.Out.ToString());
 	}
 
-	// Job 5: a level's panel; difficulty cycles and is saved; mode toggles; Start fades out to load it
+	// A level's panel; difficulty cycles and is saved; mode toggles; Start fades out to load it
 	[Fact]
 	public void LevelChoice() {
 		Play.Start("Levels", ("Level11", 3), ("Level12", 3), ("Difficulty", 1));
@@ -66,7 +66,7 @@ public class MapTests {
 		Assert.Equal("Level12", GuardianUpgrade.currentLevelName);
 	}
 
-	// Job 6: the guardian's bars and cost; the upgrade takes crystals and is saved; too few open the shop
+	// The guardian's bars and cost; the upgrade takes crystals and is saved; too few open the shop
 	[Fact]
 	public void GuardianUpgrades() {
 		Play.Start("Levels", ("Crystals", 150));
@@ -82,7 +82,7 @@ public class MapTests {
 		Assert.True(Play.Shown("shop") && !Play.Shown("guardians"));
 	}
 
-	// Job 7: bought, purchasable and locked slots; buying the purchasable one; too few crystals open the shop
+	// Bought, purchasable and locked slots; buying the purchasable one; too few crystals open the shop
 	[Fact]
 	public void TowerUpgrades() {
 		Play.Start("Levels", ("Crystals", 250), ("Arbalet", 1));
@@ -99,7 +99,7 @@ public class MapTests {
 		Assert.True(Play.Shown("shop") && !GU.panels.towers.activeSelf);
 	}
 
-	// Job 8: two pages of enemies with their ratings
+	// Two pages of enemies with their ratings
 	[Fact]
 	public void Encyclopedia() {
 		Play.Start("Levels");
@@ -114,7 +114,7 @@ public class MapTests {
 		Assert.Equal(("Dragon", "Heavy", "Very high", "50", "3"), (Play.Text("title"), e.health.text, e.damage.text, e.gold.text, e.life.text));
 	}
 
-	// Job 9: the achievements panel and the games service's achievements
+	// The achievements panel and the games service's achievements
 	[Fact]
 	public void Achievements() {
 		Play.Start("Levels");
@@ -123,7 +123,7 @@ public class MapTests {
 		Assert.Contains("Play Games: achievements shown", o);
 	}
 
-	// Job 10: the rewarded video and the Facebook share give 300 crystals; the share again only after a day
+	// The rewarded video and the Facebook share give 300 crystals; the share again only after a day
 	[Fact]
 	public void Shop() {
 		Play.Start("Levels", ("Crystals", 100));
@@ -148,7 +148,7 @@ public class MapTests {
 		Assert.Equal(0, Crystals);
 	}
 
-	// Job 11: Close and Escape close a panel; Escape on the bare map goes back to MainMenu
+	// Close and Escape close a panel; Escape on the bare map goes back to MainMenu
 	[Fact]
 	public void BackAndEscape() {
 		Play.Start("Levels");
@@ -162,7 +162,7 @@ public class MapTests {
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 
-	// Job 12: Loading stops the intro music and loads the chosen level
+	// Loading stops the intro music and loads the chosen level
 	[Fact]
 	public void LoadingLoadsLevel() {
 		Play.Start("Levels");
@@ -178,7 +178,7 @@ public class MapTests {
 		Assert.DoesNotContain("Error:", Play.Out.ToString());
 	}
 
-	// Rule: only a slot whose sprite says "active" can be bought ("... locked" and bought ones not); all bought: none, and says so
+	// Only a slot whose sprite says "active" can be bought ("... locked" and bought ones not); all bought: none, and says so
 	[Fact]
 	public void PurchasableSlot() {
 		Play.Start("Levels", ("Arbalet", 2), ("Thunder", 6), ("Props", 3));
@@ -198,7 +198,7 @@ public class MapTests {
 		Assert.False(Play.Shown("towerUpgrade"));
 	}
 
-	// Rule: lit bars for a known level and the next, the damage floor of one bar, the top level hides the upgrade
+	// Lit bars for a known level and the next, the damage floor of one bar, the top level hides the upgrade
 	[Fact]
 	public void GuardianBars() {
 		Play.Start("Levels", ("Tiko", 1), ("Pepo", 4));
@@ -213,7 +213,7 @@ public class MapTests {
 		Assert.True(Play.Shown("maxLevel") && !Play.Shown("guardianNextLevel") && !Play.Shown("guardianUpgrade"));
 	}
 
-	// Rule: a first Level11 keeps normal difficulty; guardian mode without three stars warns and hides Start
+	// A first Level11 keeps normal difficulty; guardian mode without three stars warns and hides Start
 	[Fact]
 	public void DifficultyAndModeLocks() {
 		Play.Start("Levels", ("Difficulty", 2));
@@ -232,7 +232,7 @@ public class MapTests {
 		Assert.True(!Play.Shown("warning") && Play.Shown("startLevel"));
 	}
 
-	// Rule: the rate prompt on the sixth start once Level13 is won; yes postpones it by 1000 starts, no by 20
+	// The rate prompt on the sixth start once Level13 is won; yes postpones it by 1000 starts, no by 20
 	[Fact]
 	public void RatePrompt() {
 		foreach ((int rate, int level13, string tap, int after) in new[] { (4, 1, null, 5), (5, 0, null, 6), (5, 1, "rateYes", -1000), (5, 1, "rateNo", -20) }) {
@@ -249,7 +249,7 @@ public class MapTests {
 		}
 	}
 
-	// Rule: the store answers unpaid: nothing; paid: its crystals and Contributor, once though an earlier
+	// The store answers unpaid: nothing; paid: its crystals and Contributor, once though an earlier
 	// scene had its own shop; prices from the store's inventory
 	[Fact]
 	public void Store() {

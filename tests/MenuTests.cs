@@ -1,4 +1,4 @@
-// MainMenu: jobs 1-3, then the language rule
+// MainMenu, then the language rule
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
@@ -9,7 +9,7 @@ using Xunit;
 public class MenuTests {
 	static string[] ids = { "pub_id", "intersticial", "app_id", "app_sign" };
 
-	// Job 1: quality, language, volume, music; credits; Start loads Levels; Escape quits
+	// Quality, language, volume, music; credits; Start loads Levels; Escape quits
 	[Fact]
 	public void MenuOpens() {
 		Play.Start("MainMenu", ("Volume", 0.5f));
@@ -39,7 +39,7 @@ public class MenuTests {
 		Assert.DoesNotContain("Error:", Play.Out.ToString());
 	}
 
-	// Job 2: the ids from the ad-config server, or the current ones when it can't be reached
+	// The ids from the ad-config server, or the current ones when it can't be reached
 	[Fact]
 	public void AdIds() {
 		Play.Start("MainMenu");
@@ -71,7 +71,7 @@ public class MenuTests {
 		}
 	}
 
-	// Job 3: a returning online player gets an interstitial, a new one none; More Apps once cached
+	// A returning online player gets an interstitial, a new one none; More Apps once cached
 	[Fact]
 	public void MenuAds() {
 		Play.Start("MainMenu");
@@ -83,7 +83,7 @@ public class MenuTests {
 		Assert.Contains("Chartboost more apps shown: Startup", Play.Do("tap moreApps"));
 	}
 
-	// Rule: the language from the system on a first run, English for an unlisted one, the saved one after
+	// The language from the system on a first run, English for an unlisted one, the saved one after
 	[Fact]
 	public void LanguageFromSystem() {
 		foreach ((SystemLanguage system, string saved, string expected) in new[] {
