@@ -308,7 +308,7 @@ public class GuardianAI : Pathfinding {
 
     private IEnumerator Attack(){
         // A previous attack clip is still playing.
-        if(animLength>0d){ //Do not continue if the guardian is attacking
+        if(animLength>0f){ //Do not continue if the guardian is attacking
             yield break;
         }
         //STOP moving if the guardian is attacking
